@@ -54,8 +54,9 @@ public static class Program {
 		enemy.tag = "Enemy";
 		enemy.layer = LayerMask.NameToLayer("Enemies");
 		enemy.transform.position = new Vector2(-5, 0.3f);
-		Child("Animation", enemy).AddComponent<Animator>();
-		enemy.GetComponentInChildren<Animator>().gameObject.AddComponent<CharacterAnimation>();
+		GameObject enemyAnimation = Child("Animation", enemy);
+		enemyAnimation.AddComponent<Animator>();
+		enemyAnimation.AddComponent<CharacterAnimation>();
 
 		spawner = new GameObject("HealthSpawner").AddComponent<PickupTypeHealth>();
 		spawner.Reset();
@@ -87,12 +88,13 @@ public static class Program {
 
 	static string Status() {
 		PlayerHealth health = player.GetComponent<PlayerHealth>();
+		PlayerControl control = player.GetComponent<PlayerControl>();
 		Animator animator = player.GetComponentInChildren<Animator>();
 		return "t=" + Time.timeSinceLevelLoad.ToString("0.00") + " health=" + health.GetHealth()
 			+ " hearts=" + health.healthHUD.hearts.Count(h => h.activeSelf) + " velocity=" + player.GetComponent<Rigidbody2D>().velocity
-			+ " facing=" + (player.GetComponent<PlayerControl>().IsFacingRight() ? "right" : "left")
+			+ " facing=" + (control.IsFacingRight() ? "right" : "left")
 			+ " walking=" + animator.GetBool("Walking") + " jumping=" + animator.GetBool("Jumping") + " dead=" + animator.GetBool("Dead")
-			+ " drunkFX=" + player.GetComponent<PlayerControl>().drunkFX.activeSelf + " pickups=" + spawner.spawned.Count
+			+ " drunkFX=" + control.drunkFX.activeSelf + " pickups=" + spawner.spawned.Count
 			+ " timeScale=" + Time.timeScale + " deathCamera=" + health.deathcamera.activeSelf + " level=" + Application.loadedLevelName;
 	}
 
