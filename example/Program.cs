@@ -40,9 +40,9 @@ public static class Program {
 		control.groundChecks = new[] { Child("GroundCheck", player).transform, Child("GroundCheck", player).transform };
 		control.groundChecks[0].localPosition = new Vector2(-0.4f, -0.6f);
 		control.groundChecks[1].localPosition = new Vector2(0.4f, -0.6f);
-		control.jumpClips = new[] { new AudioClip { name = "jump" } };
+		control.jumpClips = new[] { new AudioClip { name = "jump", length = 1 } };
 		control.drunkSound = new AudioClip { name = "drunk" };
-		health.ouchClips = new[] { new AudioClip { name = "ouch" } };
+		health.ouchClips = new[] { new AudioClip { name = "ouch", length = 1 } };
 		health.deadClips = new[] { new AudioClip { name = "dead" } };
 		health.LevelName = levelName;
 		health.Score = score;

@@ -74,6 +74,7 @@ public class PlayerControl : MonoBehaviour {
 				newSource.priority = 255;
 				newSource.volume = 1;
 				newSource.Play();
+				Destroy(newSource, jumpClips[random].length);
 			}
 		}
 
@@ -121,6 +122,12 @@ public class PlayerControl : MonoBehaviour {
 		if(!isGrounded)
 		{
 			groundCollider = null;
+		}
+		else if(ignoredPlatform != null)
+		{
+			// Landed past the dropped-through platform: it collides again.
+			Physics2D.IgnoreCollision(ignoredPlatform, collider2D, false);
+			ignoredPlatform = null;
 		}
 	}
 

@@ -318,6 +318,7 @@ public class PlayerHealth : MonoBehaviour
 				newSource.minDistance = source.minDistance;
 				newSource.maxDistance = source.maxDistance;
 				newSource.Play();
+				Destroy(newSource, ouchClips[random].length);
 			}
 		}
 	}

@@ -68,6 +68,8 @@ public class JobTests {
 		Assert.Equal("jump", jumpSound.clip.name);
 		Assert.True(jumpSound.isPlaying);
 		Assert.Equal(7, jumpSound.maxDistance);
+		Engine.Run(1);
+		Assert.Single(health.GetComponents<AudioSource>());
 		player.transform.position = new Vector2(0, 5);
 		body.velocity = new Vector2(0, 0);
 		Jump();
@@ -95,6 +97,11 @@ public class JobTests {
 		Jump();
 		Assert.True(animator.GetBool("Jumping"));
 		Assert.Equal(0, body.velocity.y);
+		player.transform.position = new Vector2(10, 0.5f);
+		Engine.Run(0.02f);
+		player.transform.position = new Vector2(10, 3.5f);
+		Jump();
+		Assert.Equal(100, body.velocity.y);
 	}
 
 	[Fact]
