@@ -172,21 +172,21 @@ public class PlayerHealth : MonoBehaviour
 				// 10000, and Estadio unlocks nothing.
 				if(PlayerPrefs.HasKey("Score" + LevelName))
 				{
-					int lavariableg= PlayerPrefs.GetInt("Score" + LevelName);
-					if(LevelName == "Banco" && lavariableg<3000 && Scoreint>=3000)
+					int savedBest= PlayerPrefs.GetInt("Score" + LevelName);
+					if(LevelName == "Banco" && savedBest<3000 && Scoreint>=3000)
 					{
 						NextLevelState = true;
 					}
-					if(LevelName == "Congreso" && lavariableg<10000 && Scoreint >= 10000)
+					if(LevelName == "Congreso" && savedBest<10000 && Scoreint >= 10000)
 					{
 						NextLevelState = true;
 					}
-					if(LevelName == "Descampado" && lavariableg<6000 && Scoreint >= 6000)
+					if(LevelName == "Descampado" && savedBest<6000 && Scoreint >= 6000)
 					{
 						NextLevelState = true;
 					}
 					// Only a higher score replaces the saved best.
-					if(Scoreint> lavariableg)
+					if(Scoreint> savedBest)
 					{
 						PlayerPrefs.SetInt("Score" + LevelName, Scoreint);
 					}
