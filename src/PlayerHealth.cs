@@ -141,7 +141,7 @@ public class PlayerHealth : MonoBehaviour
 				
             }
 
-            // Punto 2 - State - Puntaje Acumulado 50000
+            // Puntaje Acumulado 50000
             if (acumulado > 50000)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_TOTAL_50000", 100.0f, (success) =>
